@@ -5,8 +5,8 @@ using Xunit;
 namespace KNmCarHEBD.Tests
 {
     /// <summary>
-    /// Each test gets its own logged-in KNmCarHE on the shared host, released after the test so
-    /// that its session does not hold one of the host's sessions.
+    /// Each test gets its own logged-in KNmCarHE on the shared host, released after the test:
+    /// under Mono, sessions left open make the host stop answering new ones at times.
     /// </summary>
     public class KNmCarHETests : IClassFixture<ServerFixture>, IDisposable
     {
@@ -41,9 +41,11 @@ namespace KNmCarHEBD.Tests
         [Fact]
         public void Set_Appserver_OpensSessionWithoutLogin_FaultBecomesCOMException()
         {
-            server.Set_Appserver("localhost", fixture.Port);
-            COMException e = Assert.Throws<COMException>(() => server.AS_GetProviderNames());
-            Assert.Equal("Sesión sin ingreso, ejecute ProgramLogin", e.Message);
+            using (KNmCarHE client = fixture.Connect())
+            {
+                COMException e = Assert.Throws<COMException>(() => client.AS_GetProviderNames());
+                Assert.Equal("Sesión sin ingreso, ejecute ProgramLogin", e.Message);
+            }
         }
 
         [Fact]

@@ -13,8 +13,8 @@ namespace KNmCarHEBD.Tests
         public void EjecutarSQL_AfterServerRestart_ReplaysLoginAndRetries()
         {
             using (ServerFixture fixture = new ServerFixture())
+            using (KNmCarHE server = fixture.Login())
             {
-                KNmCarHE server = fixture.Login();
                 fixture.Restart();
                 Object dataOut;
                 String error;
@@ -27,8 +27,8 @@ namespace KNmCarHEBD.Tests
         public void Reconnect_AfterRefusedLogin_ThrowsItsErrorText()
         {
             using (ServerFixture fixture = new ServerFixture())
+            using (KNmCarHE server = fixture.Login())
             {
-                KNmCarHE server = fixture.Login();
                 Object dataOut;
                 String error;
                 Assert.Equal(1, server.ProgramLogin(new Object[] { "" }, out dataOut, out error));
@@ -42,8 +42,8 @@ namespace KNmCarHEBD.Tests
         public void BuscarFechaServidor_AfterDrop_ReportsInactivity()
         {
             using (ServerFixture fixture = new ServerFixture())
+            using (KNmCarHE server = fixture.Login())
             {
-                KNmCarHE server = fixture.Login();
                 fixture.Restart();
                 COMException e = Assert.Throws<COMException>(() => server.BuscarFechaServidor());
                 Assert.Equal("System.TimeoutException  El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", e.Message);
@@ -54,8 +54,8 @@ namespace KNmCarHEBD.Tests
         public void ProgramLogin_AfterDrop_ReturnsZeroAndTheMessage()
         {
             using (ServerFixture fixture = new ServerFixture())
+            using (KNmCarHE server = fixture.Login())
             {
-                KNmCarHE server = fixture.Login();
                 fixture.Restart();
                 Object dataOut;
                 String error;

@@ -2,6 +2,10 @@ using System;
 using KNmCarHEBD;
 using Xunit;
 
+// Mono's WCF is not safe for hosts opened and closed on several threads at once: parallel test
+// classes made ServiceHost.Open throw, or left a client waiting for its session to open.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace KNmCarHEBD.Tests
 {
     /// <summary>
