@@ -2,8 +2,8 @@ using System;
 using KNmCarHEBD;
 using Xunit;
 
-// Mono's WCF is not safe for hosts opened and closed on several threads at once: parallel test
-// classes made ServiceHost.Open throw, or left a client waiting for its session to open.
+// Mono's WCF is not safe for hosts opened on several threads at once: parallel test classes
+// made ServiceHost.Open throw.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace KNmCarHEBD.Tests
@@ -27,6 +27,10 @@ namespace KNmCarHEBD.Tests
 
         public KNmCarHE Connect()
         {
+            // Under Mono, channels finalized while a new session opens (a reconnect leaves the old
+            // one behind) can leave that session waiting forever, so finalizers run first.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             KNmCarHE server = new KNmCarHE();
             server.Set_Appserver("localhost", Port);
             return server;
