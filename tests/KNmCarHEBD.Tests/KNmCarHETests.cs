@@ -5,23 +5,18 @@ using Xunit;
 namespace KNmCarHEBD.Tests
 {
     /// <summary>
-    /// Each test gets its own logged-in KNmCarHE on the shared host, released after the test:
-    /// under Mono, sessions left open make the host stop answering new ones at times.
+    /// The tests share one logged-in KNmCarHE on one host: under Mono, a session that opens
+    /// right after others closed is at times never answered, so the class opens few of them.
     /// </summary>
-    public class KNmCarHETests : IClassFixture<ServerFixture>, IDisposable
+    public class KNmCarHETests : IClassFixture<LoggedInFixture>
     {
-        private readonly ServerFixture fixture;
+        private readonly LoggedInFixture fixture;
         private readonly KNmCarHE server;
 
-        public KNmCarHETests(ServerFixture fixture)
+        public KNmCarHETests(LoggedInFixture fixture)
         {
             this.fixture = fixture;
-            server = fixture.Login();
-        }
-
-        public void Dispose()
-        {
-            server.Dispose();
+            server = fixture.Server;
         }
 
         [Fact]
@@ -152,8 +147,9 @@ namespace KNmCarHEBD.Tests
         [Fact]
         public void Dispose_ClosesChannel()
         {
-            server.Dispose();
-            Assert.Throws<COMException>(() => server.BuscarFechaServidor());
+            KNmCarHE client = fixture.Login();
+            client.Dispose();
+            Assert.Throws<COMException>(() => client.BuscarFechaServidor());
         }
     }
 }

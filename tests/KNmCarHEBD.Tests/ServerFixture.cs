@@ -56,4 +56,14 @@ namespace KNmCarHEBD.Tests
             Host.Close();
         }
     }
+
+    public class LoggedInFixture : ServerFixture
+    {
+        public readonly KNmCarHE Server;
+
+        public LoggedInFixture()
+        {
+            Server = Login();
+        }
+    }
 }
