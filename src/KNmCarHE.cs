@@ -49,9 +49,10 @@ namespace KNmCarHEBD
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
         /// <summary>
-        /// Forwards to the service. A lost connection or a timeout gets one reconnect and one
-        /// retry. If the retry fails, its exception is thrown from inside the catch block, so the
-        /// sibling catches do not wrap it.
+        /// Forwards to the service. A lost connection gets one reconnect and one retry. If the retry
+        /// fails, its exception is thrown from inside the catch block, so the sibling catches do not
+        /// wrap it. A timeout gets the reconnect but no retry: the server may have applied the delta
+        /// before its reply came too late, so it is reported with the inactivity message.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -76,13 +77,10 @@ namespace KNmCarHEBD
                     return DBNull.Value;
                 return aux_ojb;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object aux_ojb = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (aux_ojb == null)
-                    return DBNull.Value;
-                return aux_ojb;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -304,12 +302,14 @@ namespace KNmCarHEBD
 
         /// <summary>
         /// Stores the endpoint values so InicializaServer can rebuild the channel later. Each call
-        /// replaces the channel, which starts a new session that needs a new login.
+        /// aborts and replaces the channel, which starts a new session that needs a new login.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmCarHEWCF>(valueA, valueB).Channel;
         }
 
@@ -536,8 +536,9 @@ namespace KNmCarHEBD
         }
 
         /// <summary>
-        /// Like AS_ApplyUpdates, a lost connection or timeout gets one reconnect and one retry of
-        /// the same input.
+        /// Like AS_ApplyUpdates, a lost connection gets one reconnect and one retry of the same input,
+        /// and a timeout gets the reconnect and the inactivity message, since the statement may have
+        /// run.
         /// </summary>
         public Int32 EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -562,14 +563,10 @@ namespace KNmCarHEBD
                 pDataOUT = rDataOUT;
                 return EjecutarSQL;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
                 InicializaServer();
-                Object[] rParams = (Object[])pDataIN;
-                Object[] rDataOUT;
-                Int32 EjecutarSQL = com.EjecutarSQL(rParams, out rDataOUT, out pStError);
-                pDataOUT = rDataOUT;
-                return EjecutarSQL;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -27,8 +27,8 @@ namespace KNmCarHEBD.Tests
 
         public KNmCarHE Connect()
         {
-            // Under Mono, channels finalized while a new session opens (a reconnect leaves the old
-            // one behind) can leave that session waiting forever, so finalizers run first.
+            // Under Mono, channels finalized while a new session opens can leave that session
+            // waiting forever, so finalizers run first.
             GC.Collect();
             GC.WaitForPendingFinalizers();
             KNmCarHE server = new KNmCarHE();
