@@ -335,7 +335,7 @@ namespace KNmCarHEBD
                 // as a COMException with only the message.
                 object[] data_in = (object[])p_data_in;
                 object[] data_out;
-                Int32 aux = (Int32)com.ProgramLogin(data_in, out data_out, out p_txtError);
+                Int32 aux = com.ProgramLogin(data_in, out data_out, out p_txtError);
                 p_data_out = data_out;
                 return aux;
             }
@@ -380,7 +380,7 @@ namespace KNmCarHEBD
             try
             {
                 Object[] data_out;
-                Int32 aux = (Int32)com.Generic(lDataIN, out data_out);
+                Int32 aux = com.Generic(lDataIN, out data_out);
                 pDataOUT = data_out;
                 return aux;
             }
