@@ -487,10 +487,8 @@ namespace KNmCarHEBD
         {
             try
             {
-                Int32 rGenerarRMT;
                 Object[] rParametros = (Object[])pDataIN;
-                rGenerarRMT = com.GenerarRMT(rParametros);
-                return rGenerarRMT;
+                return com.GenerarRMT(rParametros);
             }
             catch (System.ServiceModel.FaultException e)
             {
