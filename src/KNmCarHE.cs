@@ -58,12 +58,12 @@ namespace KNmCarHEBD
         {
             try
             {
-                object aux_ojb = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object aux_obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result is handed back as DBNull so the COM caller receives a Null
                 // variant.
-                if (aux_ojb == null)
+                if (aux_obj == null)
                     return DBNull.Value;
-                return aux_ojb;
+                return aux_obj;
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -72,10 +72,10 @@ namespace KNmCarHEBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object aux_ojb = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (aux_ojb == null)
+                object aux_obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (aux_obj == null)
                     return DBNull.Value;
-                return aux_ojb;
+                return aux_obj;
             }
             catch (System.TimeoutException e)
             {
@@ -132,16 +132,16 @@ namespace KNmCarHEBD
                 InicializaServer();
                 // The retry reuses lParams as it stands after the first attempt. Through ref, that
                 // first attempt may already have replaced it.
-                Object aux_ojb = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lParams, ref OwnerData);
+                Object aux_obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lParams, ref OwnerData);
                 Params = "";
-                return aux_ojb;
+                return aux_obj;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                Object aux_ojb = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lParams, ref OwnerData);
+                Object aux_obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref lParams, ref OwnerData);
                 Params = "";
-                return aux_ojb;
+                return aux_obj;
             }
             catch (Exception e)
             {
